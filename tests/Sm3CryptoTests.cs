@@ -27,9 +27,9 @@ public class Sm3CryptoTests
         Assert.Equal(expected, Sm3Crypto.IsSm3Hex(value!));
 
     [Theory]
-    [InlineData(AbcDigest, " 66C7F0F462EEEDD9D1F2D46BDC10E4E24167C4875CF2F7A2297DA02B8F4BA8E0 ", true)]
-    [InlineData(AbcDigest, "66c7f0f462eeedd9d1f2d46bdc10e4e24167c4875cf2f7a2297da02b8f4ba8e1", false)]
-    [InlineData(AbcDigest, null, false)]
-    public void FixedTimeEqualsHex_NormalisesActualAndRejectsBlank(string? expected, string? actual, bool result) =>
-        Assert.Equal(result, Sm3Crypto.FixedTimeEqualsHex(expected!, actual!));
+    [InlineData(" 66C7F0F462EEEDD9D1F2D46BDC10E4E24167C4875CF2F7A2297DA02B8F4BA8E0 ", true)]
+    [InlineData("66c7f0f462eeedd9d1f2d46bdc10e4e24167c4875cf2f7a2297da02b8f4ba8e1", false)]
+    [InlineData(null, false)]
+    public void FixedTimeEqualsHex_NormalisesActualAndRejectsBlank(string? actual, bool result) =>
+        Assert.Equal(result, Sm3Crypto.FixedTimeEqualsHex(AbcDigest, actual!));
 }
