@@ -43,7 +43,7 @@ public static class SecretGenerator
     public static string GenerateClientId(string prefix = DefaultClientIdPrefix)
     {
         // 16 random bytes become 32 lowercase hex characters; a null prefix leaves just the hex.
-        var parsed = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
-        return $"{prefix}{parsed}";
+        var hex = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+        return $"{prefix}{hex}";
     }
 }
